@@ -159,9 +159,8 @@ namespace TXTvypisWebStranky
                 // class="availability.
                 text = block.Substring(pos + 19);
                 text = text.TrimStart();
-                pos = text.IndexOf("\"") + 1;
-                // Keeps everything up to and including the first double quote, i.e. the rest of
-                // the class value plus its closing quote.
+                pos = text.IndexOf("\"");
+                // Keeps the rest of the class value, up to its closing quote.
                 text = text.Substring(0, pos);
             }
             return text;
