@@ -73,7 +73,19 @@ namespace TXTvypisWebStranky
             WebClient client = new WebClient();
             foreach (string pageHtml in pagesToCheck.htmlPages)
             {
-                using (Stream stream = client.OpenRead(pageHtml))
+                Stream stream;
+                try
+                {
+                    stream = client.OpenRead(pageHtml);
+                }
+                catch (WebException ex)
+                {
+                    // A page that cannot be read is reported and skipped, so the other pages are
+                    // still checked and the snapshot and report are written.
+                    MessageBox.Show(ex.Message);
+                    continue;
+                }
+                using (stream)
                 {
                     using (StreamReader reader = new StreamReader(stream))
                     {
@@ -83,20 +95,19 @@ namespace TXTvypisWebStranky
                             // continues until the div opened on it are balanced again.
                             if (html.IndexOf("div class=\"product-info\"") >= 0)
                             {
-                                divstate += CountDivs(html);
+                                divstate = CountDivs(html);
                                 text += html.Trim() + "\r\n";
                                 product += html.Trim() + "\r\n";
-                                while (divstate > 0)
+                                // At end of stream the block ends with what was read, even if
+                                // its divs are not balanced.
+                                while (divstate > 0 && (html = reader.ReadLine()) != null)
                                 {
-                                    // ReadLine returns null at end of stream, so an unbalanced
-                                    // block at the end of the page makes Trim throw.
-                                    html = reader.ReadLine();
                                     text += html.Trim() + "\r\n";
                                     product += html.Trim() + "\r\n";
                                     divstate += CountDivs(html);
                                 }
-                                // divstate is back at zero here, so the next block starts its
-                                // count fresh.
+                                // The next block starts its count fresh at its first line, so
+                                // a block left open at the end of a page does not carry over.
                                 actualCheck.productInfo.Add(new ProductInfo(product, pageHtml));
                                 product = string.Empty;
                             }
