@@ -77,8 +77,8 @@ namespace TXTvypisWebStranky
             {
                 text = block.Substring(pos);
                 pos = text.IndexOf("a href=");
-                // If the name heading lacks the link text, IndexOf gives -1 and Substring throws.
-                text = text.Substring(pos);
+                // If the name heading lacks the link, the heading's own text is the name.
+                if (pos >= 0) text = text.Substring(pos);
                 pos = text.IndexOf(">") + 1;
                 text = text.Substring(pos);
                 text = text.Substring(0, text.IndexOf("<"));
