@@ -54,9 +54,9 @@ namespace TXTvypisWebStranky
                     string html;
                     while ((html = sReader.ReadLine()) != null)
                     {
-                        // Every line is kept as is, including empty ones, and each becomes a page
-                        // to download.
-                        htmlPages.Add(html);
+                        // Each line is kept as is and becomes a page to download; empty lines,
+                        // such as a blank one at the end of the file, are skipped.
+                        if (!string.IsNullOrWhiteSpace(html)) htmlPages.Add(html);
                     }
                 }
                 return true;
