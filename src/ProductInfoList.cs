@@ -52,9 +52,9 @@ namespace TXTvypisWebStranky
             {
                 // The numeric value is the key, so SortedList orders 9 before 10 where a string
                 // sort would not.
-                actual = int.Parse(Path.GetFileNameWithoutExtension(filename.ToString()).
+                actual = int.Parse(Path.GetFileNameWithoutExtension(filename).
                     Substring("prodinfo".Length, 3));
-                sorted.Add(actual, Path.GetFileNameWithoutExtension(filename.ToString()));
+                sorted.Add(actual, Path.GetFileNameWithoutExtension(filename));
                 // When no snapshot exists, max stays 0 and offset 1 yields prodinfo001.xml.
                 if (actual > max) max = actual;
             }
