@@ -126,10 +126,10 @@ namespace TXTvypisWebStranky
             try
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(productInfo.GetType());
-                using (StreamReader sw = new StreamReader(filename))
+                using (StreamReader sr = new StreamReader(filename))
                 {
                     // Replaces the list wholesale; on failure the previous contents remain.
-                    productInfo = (List<ProductInfo>)xmlSerializer.Deserialize(sw);
+                    productInfo = (List<ProductInfo>)xmlSerializer.Deserialize(sr);
                 }
                 return true;
             }
